@@ -297,11 +297,11 @@ public class firebase : MonoBehaviour
 
 
     /// <summary>
-    /// The body is empty, so every DebugLog message in this class is discarded.
+    /// Writes every DebugLog message of this class to the log.
     /// </summary>
     public void DebugLog(string s)
     {
-
+        Debug.Log(s);
     }
 
     public void loginButtonPressedFunc()

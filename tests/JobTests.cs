@@ -15,25 +15,43 @@ using Xunit;
 public class JobTests : IDisposable
 {
     readonly StringWriter output = new StringWriter();
+    readonly TextWriter console;
 
     public JobTests()
     {
         Engine.Reset();
-        Console.SetOut(TextWriter.Synchronized(output));
+        console = TextWriter.Synchronized(output);
+        Console.SetOut(console);
         Start.Begin();
     }
 
-    // firebase.Start's dependency check ends on the thread pool: its handlers must be attached
-    // before the next test's reset destroys the object and detaches them.
+    // firebase.Start's dependency check and its calls end on the thread pool: they must be done
+    // before the next test's reset destroys the object and detaches its handlers.
     public void Dispose()
     {
         if (Log.Contains("event login"))
         {
-            Await("Firebase Messaging Initialized");
+            AwaitServices();
         }
     }
 
-    string Log => output.ToString();
+    void AwaitServices()
+    {
+        Await("SubscribeAsync completed");
+        Await("RequestPermissionAsync completed");
+    }
+
+    // The synchronized writer locks on itself, and the thread pool writes to it too.
+    string Log
+    {
+        get
+        {
+            lock (console)
+            {
+                return output.ToString();
+            }
+        }
+    }
     static void Run(params string[] lines) => Array.ForEach(lines, Start.Run);
     static string Wait(double seconds) => FormattableString.Invariant($"wait {seconds}");
     static GameObject Find(string name) => Start.Find(name);
@@ -361,7 +379,7 @@ public class JobTests : IDisposable
     public void PushMessagesAndTokensAreLoggedUntilDestroyed()
     {
         Run("wait 0.02");
-        Await("Firebase Messaging Initialized");
+        AwaitServices();
         Run("push Hello World level=3", "token abc");
         Assert.Contains("Received a new message\ntitle: Hello\nbody: World\nfrom: /topics/TestTopic\ndata:\n  level: 3\n", Log);
         Assert.Contains("Received Registration Token: abc", Log);
@@ -374,8 +392,7 @@ public class JobTests : IDisposable
     public void AnalyticsCallsSendWhatTheyName()
     {
         Run("wait 0.02");
-        Await("SubscribeAsync completed");
-        Await("RequestPermissionAsync completed");
+        AwaitServices();
         Run("click firebase AnalyticsLogin", "click firebase AnalyticsProgress 3", "click firebase AnalyticsScore",
             "click firebase AnalyticsGroupJoin", "click firebase AnalyticsLevelUp");
         Assert.Contains("analytics: event login\nanalytics: event progress percent3=0.4\nanalytics: event post_score score=42\n"

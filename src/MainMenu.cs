@@ -9,6 +9,7 @@ public class MainMenu : MonoBehaviour
     void Start()
     {
         sound = true;
+        AudioListener.volume = 1.0f;
         // Time.timeScale persists across scene loads, so it is reset to normal speed here.
         Time.timeScale = 1.0f;
         

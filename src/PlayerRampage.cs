@@ -21,6 +21,7 @@ public class PlayerRampage : MonoBehaviour
     // Magic attack
     GameObject magic;
     GameObject groundAttack;
+    bool fire;
     void Start()
     {
         animator = gameObject.GetComponent<Animator>();
@@ -36,11 +37,13 @@ public class PlayerRampage : MonoBehaviour
         if (CrossPlatformInputManager.GetButtonDown("Special"))
         {
             animator.Play("Special");
+            fire = true;
         }
 
-        // A fire attack is spawned on every frame the Special state is active, not once per press.
-        if (animator.GetCurrentAnimatorStateInfo(0).IsName("Special"))
+        // One fire attack per press, spawned once the Special state is active.
+        if (fire && animator.GetCurrentAnimatorStateInfo(0).IsName("Special"))
         {
+            fire = false;
             GameObject obj = Instantiate(fireAttack, fAtckPosition.transform.position, Quaternion.identity);
         }
     }

@@ -265,7 +265,7 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void SpecialButtonSpawnsAFireAttackEveryFrame()
+    public void SpecialButtonSpawnsOneFireAttackAPress()
     {
         ToLevel(1);
         Find("fAtckPosition").transform.position = new Vector3(1, 2, 3);
@@ -273,8 +273,10 @@ public class JobTests : IDisposable
         Assert.Equal(0, Count("fireAttack(Clone)"));
         Run("press Special", "wait 0.1");
         Assert.Equal("Special", PlayerState);
-        Assert.Equal(5, Count("fireAttack(Clone)"));
+        Assert.Equal(1, Count("fireAttack(Clone)"));
         Assert.Equal(new Vector3(1, 2, 3), Find("fireAttack(Clone)").transform.position);
+        Run("press Special", "wait 0.1");
+        Assert.Equal(2, Count("fireAttack(Clone)"));
     }
 
     [Fact]

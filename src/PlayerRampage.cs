@@ -44,7 +44,7 @@ public class PlayerRampage : MonoBehaviour
         if (fire && animator.GetCurrentAnimatorStateInfo(0).IsName("Special"))
         {
             fire = false;
-            GameObject obj = Instantiate(fireAttack, fAtckPosition.transform.position, Quaternion.identity);
+            Instantiate(fireAttack, fAtckPosition.transform.position, Quaternion.identity);
         }
     }
 

@@ -306,8 +306,8 @@ public class firebase : MonoBehaviour
 
     public void loginButtonPressedFunc()
     {
-        gameName = gameNameText.GetComponent<Text>().text.ToString();
-        gameIdentifier = gameIdentifierText.GetComponent<Text>().text.ToString();
+        gameName = gameNameText.GetComponent<Text>().text;
+        gameIdentifier = gameIdentifierText.GetComponent<Text>().text;
     }
 
 

@@ -11,7 +11,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job of ../shared/jobs.md run as a user runs it: the start's scenes and typed commands.
+// Each job of the game run as a user runs it: the start's scenes and typed commands.
 public class JobTests : IDisposable
 {
     readonly StringWriter output = new StringWriter();
